@@ -40,6 +40,19 @@ namespace INTEX.DataBase
         }
 
         /// <summary>
+        /// 新命令，整行的值作为参数
+        /// </summary>
+        OracleCommand RowCommand(DataRow row)
+        {
+            OracleCommand or1 = this.OracleDB.CreateCommand();
+            foreach (string c in Columns(row))
+            {
+                or1.Parameters.AddWithValue(c, row[c]);
+            }
+            return or1;
+        }
+
+        /// <summary>
         /// 删除键值相同的所有记录
         /// </summary>
         void Delete(string table, string[] keys, params object[] values)
@@ -60,11 +73,7 @@ namespace INTEX.DataBase
             }
             Delete(table, keys, Values(row, keys));
             string[] columns = Columns(row);
-            OracleCommand or1 = this.OracleDB.CreateCommand();
-            foreach (string c in columns)
-            {
-                or1.Parameters.AddWithValue(c, row[c]);
-            }
+            OracleCommand or1 = RowCommand(row);
             or1.CommandText = "INSERT INTO " + table + " (" + string.Join(", ", columns) + ") VALUES (:" + string.Join(", :", columns) + ")";
             Connect2Proxy(or1);
         }
@@ -75,11 +84,7 @@ namespace INTEX.DataBase
         void Update(string table, DataRow row, params string[] keys)
         {
             string[] columns = Columns(row);
-            OracleCommand or1 = this.OracleDB.CreateCommand();
-            foreach (string c in columns)
-            {
-                or1.Parameters.AddWithValue(c, row[c]);
-            }
+            OracleCommand or1 = RowCommand(row);
             or1.CommandText = "UPDATE " + table + " SET " + string.Join(", ", columns.Select(c => c + " = :" + c)) + Where(or1, keys, Values(row, keys));
             Connect2Proxy(or1);
         }
