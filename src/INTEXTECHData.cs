@@ -213,6 +213,7 @@ namespace INTEXTECH
                 if (dwInput["WABEZ"].ToString().Trim() == "")
                 {
                     msg = "描述不能为空";
+                    return bReturn;
                 }
                 // The zero checks compare the trimmed text with "0", so only that exact text is
                 // refused. Widths and densities are divisors or factors in the recalculation
@@ -832,6 +833,7 @@ namespace INTEXTECH
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                return false;
             }
             finally
             {
@@ -1001,8 +1003,8 @@ namespace INTEXTECH
                 row["VAAMANDANT"] = this.ITXMANDANT;
                 row["VAAART"] = Left(WAART + "                 ", 24);
                 resultSet = INTEXDBC.QueryVAART(row, 2);
-                // The fetched material rows are changed only in this local table. The IsUpdateVa
-                // branch below writes SetData's own VAART table, not these rows.
+                // The fetched material rows are changed here and written back in the IsUpdateVa
+                // branch below, before SetData's own VAART rows.
                 dtVAART = resultSet.Tables["VAART"];
                 if (dtVAART.Rows.Count > 0)
                 {
@@ -1127,10 +1129,15 @@ namespace INTEXTECH
                 {
                     INTEXDBC.SaveWASTGA(rr, rowFlow);
                 }
-                // Each VA-side table is written only if SetData contains it. This covers the case
-                // where the caller did not load them. WDECK is saved here rather than updated.
+                // The fetched material rows are written first. Each VA-side table of SetData is
+                // written only if SetData contains it. This covers the case where the caller did not
+                // load them. WDECK is saved here rather than updated.
                 if (IsUpdateVa)//切换增加，其他不变--修改备注
                 {
+                    foreach (DataRow rr in dtVAART.Rows)
+                    {
+                        INTEXDBC.UpdateVAART(rr, "50.24");
+                    }
                     if (SetData.Tables.Contains("VAART"))
                     {
                         EventDispatcher.Instance.RaiseStatus("开始保存VA0710:" + WAART + WAVAR + WABESCHICH + WABESCHICHRows, StatusEventType.RunningProgress);
@@ -1250,6 +1257,7 @@ namespace INTEXTECH
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                return false;
             }
             finally
             {

@@ -97,6 +97,10 @@ namespace INTEXTECH.Tests
             Assert.True(tech.Execute());
             Assert.Equal("3", Sql("SELECT GROUP_CONCAT(WAGPOS) FROM WASTGA WHERE WAGART = 'SAVE-F'").ToString());
             Assert.Equal("3", Sql("SELECT GROUP_CONCAT(BAGPOS) FROM BASTGA WHERE BAGART = 'SAVE-B'").ToString());
+
+            // A save that stops part-way, here at the missing BSSATZ table, is reported as failed.
+            setData.Tables.Remove("BSSATZ");
+            Assert.False(tech.Execute());
         }
 
         [Fact]
@@ -126,13 +130,17 @@ namespace INTEXTECH.Tests
         {
             Sql("INSERT INTO VAART (VAAMANDANT, VAAART, VAAKOLL) VALUES ('00', 'VA-F', 'K1'); INSERT INTO VAFARBEN VALUES ('00', 'VA-F', 'K1', 'BLUE', 'COAT1')");
             // WTPASS is optional: without it nothing is saved there and the saves after it go on.
-            Load("VA").Tables.Remove("WTPASS");
+            DataSet setData = Load("VA");
+            setData.Tables.Remove("WTPASS");
             Assert.True(tech.Execute(0, true));
             Assert.Equal("VA-F", Sql("SELECT VAADART FROM VAART WHERE VAAART = 'VA-F'"));
             Assert.Equal("COAT2", Sql("SELECT VAFBESCHICH FROM VAFARBEN WHERE VAFART = 'VA-F'"));
             Assert.Equal(1L, Sql("SELECT COUNT(*) FROM WDECK WHERE WDART = 'VA-F'"));
             Assert.Equal(1L, Sql("SELECT COUNT(*) FROM VKPOS"));
             Assert.Equal(2L, Sql("SELECT COUNT(*) FROM BASTGA WHERE BAGART = 'VA-B'"));
+
+            setData.Tables.Remove("BSSATZ");
+            Assert.False(tech.Execute(0, true));
         }
 
         [Fact]
