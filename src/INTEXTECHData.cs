@@ -144,7 +144,6 @@ namespace INTEXTECH
         public bool HasABPOS(string WAART, string WAVAR)
         {
             bool bReturn = false;
-            DataSet resultSet = new DataSet();
             DataSet _ds = new DataSet();
             DataTable dt = null;
             try
@@ -154,7 +153,7 @@ namespace INTEXTECH
                 // inside its SQL literal. ROWNUM<2 limits the result to at most one row, because
                 // only whether any row exists matters.
                 oracmd.CommandText = "SELECT DISTINCT ABPAUFKRS ,ABPAUFLFD FROM ABPOS WHERE ABPART = '" + (WAART ?? "").Replace("'", "''") + "' AND ABPVAR='" + (WAVAR ?? "").Replace("'", "''") + "' AND ROWNUM<2 ORDER BY 1,2";
-                _ds =base. Connect2Proxy(oracmd);
+                _ds = base.Connect2Proxy(oracmd);
                 if (_ds.Tables.Count > 0)
                 {
                     dt = _ds.Tables[0];
@@ -444,7 +443,6 @@ namespace INTEXTECH
         public bool Execute(bool IsUpdateVa=false)
         {
             DataSet resultSet = new DataSet();
-            DataSet _ds = new DataSet();
             bool bValite = false;
             string MsgValidate = "";
             #region 临时定义
@@ -454,7 +452,6 @@ namespace INTEXTECH
             DataRow rowWTPASS = null;
             DataRow rowVAART = null;
             DataRow rowVAFABEN = null;
-            DataRow rowWDECK = null;
 
             // This is outside the try, so an empty or missing DATADISPO table throws to the caller
             // instead of being logged. Its first row is passed to every save that takes a flow
@@ -851,7 +848,6 @@ namespace INTEXTECH
         public bool Execute(int option,bool IsUpdateVa = false)
         {
             DataSet resultSet = new DataSet();
-            DataSet _ds = new DataSet();
             bool bValite = false;
             string MsgValidate = "";
             #region 临时定义
@@ -861,7 +857,6 @@ namespace INTEXTECH
             DataRow rowWTPASS = null;
             DataRow rowVAART = null;
             DataRow rowVAFABEN = null;
-            DataRow rowWDECK = null;
 
             DataRow rowFlow = this.SetDispo.Tables["DATADISPO"].Rows[0];
             string WAART, WAVAR, WABESCHICH;
