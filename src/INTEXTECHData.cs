@@ -443,7 +443,7 @@ namespace INTEXTECH
         public bool Execute(bool IsUpdateVa=false)
         {
             DataSet resultSet = new DataSet();
-            bool bValite = false;
+            bool bValid = false;
             string MsgValidate = "";
             #region 临时定义
             DataRow rowWASTAMM = null;
@@ -451,7 +451,7 @@ namespace INTEXTECH
             DataRow rowWASTPASS = null;
             DataRow rowWTPASS = null;
             DataRow rowVAART = null;
-            DataRow rowVAFABEN = null;
+            DataRow rowVAFARBEN = null;
 
             // This is outside the try, so an empty or missing DATADISPO table throws to the caller
             // instead of being logged. Its first row is passed to every save that takes a flow
@@ -471,7 +471,7 @@ namespace INTEXTECH
             /// <summary>
             /// 技术参数
             /// </summary>
-            DataTable dtWASTMM;
+            DataTable dtWASTAMM;
             /// <summary>
             /// 品质数据-面料技术-规格
             /// </summary>
@@ -508,21 +508,21 @@ namespace INTEXTECH
                 // A new connector is built on each call, replacing the one from the constructor.
                 INTEXDBC = new INTEXDBC(this.OracleDB, this.proxy);
 
-                dtWASTMM = SetData.Tables["WASTAMM"];
+                dtWASTAMM = SetData.Tables["WASTAMM"];
                 dtWTGEW = SetData.Tables["WTGEW"];
                 dtWASTPASS = SetData.Tables["WASTPASS"];
                 dtWTPASS = SetData.Tables["WTPASS"];
                 dtWAFARBEN = SetData.Tables["WAFARBEN"];
 
 
-                if (dtWASTMM.Rows.Count == 0)
+                if (dtWASTAMM.Rows.Count == 0)
                 {
                    EventDispatcher.Instance.RaiseStatus("WASTAMM没有数据",  StatusEventType.StopProgress);
                     return false;
                 }
                 else
                 {
-                    rowWASTAMM = dtWASTMM.Rows[0];
+                    rowWASTAMM = dtWASTAMM.Rows[0];
                 }
                 if (dtWTGEW.Rows.Count == 0)
                 {
@@ -557,8 +557,8 @@ namespace INTEXTECH
                     return false;
                 }
 
-                bValite = this.ValidateWASTAMM(rowWASTAMM, ref MsgValidate);
-                if (bValite == false)
+                bValid = this.ValidateWASTAMM(rowWASTAMM, ref MsgValidate);
+                if (bValid == false)
                 {
                     EventDispatcher.Instance.RaiseStatus("ValidateWASTAMM未通过检查:" + MsgValidate, StatusEventType.StopProgress);
                     return false;
@@ -566,8 +566,8 @@ namespace INTEXTECH
                 // Reads the same row again as rowWTGEW. ValidateWASTAMM may have set MsgValidate,
                 // but a WTGEW failure returns without raising a status.
                 rowWTGEW = this.SetData.Tables["WTGEW"].Rows[0];
-                bValite = this.ValidateWTGEW(rowWTGEW, ref MsgValidate);
-                if (bValite == false)
+                bValid = this.ValidateWTGEW(rowWTGEW, ref MsgValidate);
+                if (bValid == false)
                 {
                     return false;
                 }
@@ -584,52 +584,52 @@ namespace INTEXTECH
                 // last "B" row sets WABESCHICHRows.
                 foreach (DataRow rowFarben in dtWAFARBEN.Rows)
                 {
-                    string s4 = rowFarben["WAFZUART"].ToString();
-                    if (s4 == "C")  //成品分三种颜色时：第一个数组码都输为C; 第二个数组码都输为C1; 第三个数组码都输为C2
+                    string WAFZUART = rowFarben["WAFZUART"].ToString();
+                    if (WAFZUART == "C")  //成品分三种颜色时：第一个数组码都输为C; 第二个数组码都输为C1; 第三个数组码都输为C2
                     {
                         WABESCHICH = rowFarben["WAFZUSATZ"].ToString();
                     }
-                    if (s4 == "B")
+                    if (WAFZUART == "B")
                     {
                         WABESCHICHRows = rowFarben["WAFZUSATZ"].ToString();
                     }
                 }
 
-                DataRow row = SETINTEXDB.VAART.NewRow();
-                row["VAAMANDANT"] = this.ITXMANDANT;
+                DataRow keyVAART = SETINTEXDB.VAART.NewRow();
+                keyVAART["VAAMANDANT"] = this.ITXMANDANT;
                 // Keys are padded with blanks and cut to the fixed column widths: 24 for the
                 // article here and in VAFARBEN, 20 for WDECK, and 10 for colours.
-                row["VAAART"] = Left(WAART + "                 ", 24);
-                resultSet = INTEXDBC.QueryVAART(row, 2);
+                keyVAART["VAAART"] = Left(WAART + "                 ", 24);
+                resultSet = INTEXDBC.QueryVAART(keyVAART, 2);
                 // The query result is merged into SetData, so any VAART, VAFARBEN and WDECK rows
                 // already present there are combined with the fetched ones.
                 SetData.Merge(resultSet);
                 dtVAART = SetData.Tables["VAART"];
-                // When no material record exists, rowVAFABEN and dtWDECK stay null, and the later
+                // When no material record exists, rowVAFARBEN and dtWDECK stay null, and the later
                 // colour copy and VA update are skipped.
                 if (dtVAART.Rows.Count > 0)
                 {
                     rowVAART = dtVAART.Rows[0];
 
-                    DataRow row2 = SETINTEXDB.VAFARBEN.NewRow();
-                    row2["VAFMANDANT"] = rowVAART["VAAMANDANT"].ToString();
-                    row2["VAFART"] = Left(WAART + "              ", 24);
-                    row2["VAFKOLL"] = rowVAART["VAAKOLL"].ToString();
-                    row2["VAFFARBE"] = Left(WABESCHICH + "                    ", 10);
-                    resultSet = INTEXDBC.QueryVAFARBEN(row2, 2);
+                    DataRow keyVAFARBEN = SETINTEXDB.VAFARBEN.NewRow();
+                    keyVAFARBEN["VAFMANDANT"] = rowVAART["VAAMANDANT"].ToString();
+                    keyVAFARBEN["VAFART"] = Left(WAART + "              ", 24);
+                    keyVAFARBEN["VAFKOLL"] = rowVAART["VAAKOLL"].ToString();
+                    keyVAFARBEN["VAFFARBE"] = Left(WABESCHICH + "                    ", 10);
+                    resultSet = INTEXDBC.QueryVAFARBEN(keyVAFARBEN, 2);
                     SetData.Merge(resultSet);
                     dtVAFARBEN = SetData.Tables["VAFARBEN"];
-                    foreach (DataRow rowVAFABEN2 in dtVAFARBEN.Rows)
+                    foreach (DataRow drVAFARBEN in dtVAFARBEN.Rows)
                     {
                         // Only the last VAFARBEN row is kept for copying its VAFBESCHICH.
-                        rowVAFABEN = rowVAFABEN2;
+                        rowVAFARBEN = drVAFARBEN;
                     }
 
-                    DataRow row3 = SETINTEXDB.WDECK.NewRow();
-                    row3["WDMANDANT"] = this.ITXMANDANT;
-                    row3["WDART"] = Left(WAART + "               ", 20);
-                    row3["WDFARBE"] = Left(WABESCHICH + "               ", 10);
-                    resultSet = INTEXDBC.QueryWDECK(row3, 2);
+                    DataRow keyWDECK = SETINTEXDB.WDECK.NewRow();
+                    keyWDECK["WDMANDANT"] = this.ITXMANDANT;
+                    keyWDECK["WDART"] = Left(WAART + "               ", 20);
+                    keyWDECK["WDFARBE"] = Left(WABESCHICH + "               ", 10);
+                    resultSet = INTEXDBC.QueryWDECK(keyWDECK, 2);
                     SetData.Merge(resultSet);
                     dtWDECK = SetData.Tables["WDECK"];
                 }
@@ -690,9 +690,9 @@ namespace INTEXTECH
                         //写色染及开机数据
                         if (rr["WAFZUART"].ToString() == "B")
                         {
-                            if (rowVAFABEN != null)
+                            if (rowVAFARBEN != null)
                             {
-                                rr["WAFZUSATZ"] = rowVAFABEN["VAFBESCHICH"];
+                                rr["WAFZUSATZ"] = rowVAFARBEN["VAFBESCHICH"];
                             }
                         }
                         INTEXDBC.SaveWAFARBEN(rr, "50.24");
@@ -726,7 +726,7 @@ namespace INTEXTECH
                 }
                 // The material, colour and setup records are updated only when asked for and a
                 // material colour row was found. Otherwise the VA tables are left as they are.
-                if (IsUpdateVa && rowVAFABEN != null)//切换增加，其他不变--修改备注
+                if (IsUpdateVa && rowVAFARBEN != null)//切换增加，其他不变--修改备注
                 {
                     EventDispatcher.Instance.RaiseStatus("开始保存VA0710:" + WAART + WAVAR + WABESCHICH + WABESCHICHRows, StatusEventType.RunningProgress);
                     foreach (DataRow rr in dtVAART.Rows)
@@ -785,8 +785,8 @@ namespace INTEXTECH
                 // BASTGAD are removed together with their headers.
                 if (SetData.Tables["BASTGA"].Rows.Count > 0)
                 {
-                    DataRow rd = SetData.Tables["BASTGA"].Rows[0];
-                    resultSet = INTEXDBC.QueryBASTGA(rd, 1);
+                    DataRow rBASTGA = SetData.Tables["BASTGA"].Rows[0];
+                    resultSet = INTEXDBC.QueryBASTGA(rBASTGA, 1);
                     if (resultSet.Tables.Count > 0)
                     {
                         if (resultSet.Tables[0].Rows.Count > 0)
@@ -848,7 +848,7 @@ namespace INTEXTECH
         public bool Execute(int option,bool IsUpdateVa = false)
         {
             DataSet resultSet = new DataSet();
-            bool bValite = false;
+            bool bValid = false;
             string MsgValidate = "";
             #region 临时定义
             DataRow rowWASTAMM = null;
@@ -856,7 +856,7 @@ namespace INTEXTECH
             DataRow rowWASTPASS = null;
             DataRow rowWTPASS = null;
             DataRow rowVAART = null;
-            DataRow rowVAFABEN = null;
+            DataRow rowVAFARBEN = null;
 
             DataRow rowFlow = this.SetDispo.Tables["DATADISPO"].Rows[0];
             string WAART, WAVAR, WABESCHICH;
@@ -873,7 +873,7 @@ namespace INTEXTECH
             /// <summary>
             /// 技术参数
             /// </summary>
-            DataTable dtWASTMM;
+            DataTable dtWASTAMM;
             /// <summary>
             /// 品质数据-面料技术-规格
             /// </summary>
@@ -908,7 +908,7 @@ namespace INTEXTECH
             {
                 INTEXDBC = new INTEXDBC(this.OracleDB, this.proxy);
 
-                dtWASTMM = SetData.Tables["WASTAMM"];
+                dtWASTAMM = SetData.Tables["WASTAMM"];
                 dtWTGEW = SetData.Tables["WTGEW"];
                 dtWASTPASS = SetData.Tables["WASTPASS"];
                 dtWTPASS = SetData.Tables["WTPASS"];
@@ -916,18 +916,18 @@ namespace INTEXTECH
 
               
                 // A missing WASTAMM table returns false here without raising any status.
-                if (dtWASTMM==null)
+                if (dtWASTAMM==null)
                 {
                     return false;
                 }
-                if (dtWASTMM.Rows.Count == 0)
+                if (dtWASTAMM.Rows.Count == 0)
                 {
                     EventDispatcher.Instance.RaiseStatus("WASTAMM没有数据",  StatusEventType.StopProgress);
                     return false;
                 }
                 else
                 {
-                    rowWASTAMM = dtWASTMM.Rows[0];
+                    rowWASTAMM = dtWASTAMM.Rows[0];
                 }
                 if (dtWTGEW.Rows.Count == 0)
                 {
@@ -960,15 +960,15 @@ namespace INTEXTECH
                     return false;
                 }
 
-                bValite = this.ValidateWASTAMM(rowWASTAMM, ref MsgValidate);
-                if (bValite == false)
+                bValid = this.ValidateWASTAMM(rowWASTAMM, ref MsgValidate);
+                if (bValid == false)
                 {
                     EventDispatcher.Instance.RaiseStatus("ValidateWASTAMM未通过检查:" + MsgValidate, StatusEventType.StopProgress);
                     return false;
                 }
                 rowWTGEW = this.SetData.Tables["WTGEW"].Rows[0];
-                bValite = this.ValidateWTGEW(rowWTGEW, ref MsgValidate);
-                if (bValite == false)
+                bValid = this.ValidateWTGEW(rowWTGEW, ref MsgValidate);
+                if (bValid == false)
                 {
                     return false;
                 }
@@ -983,57 +983,57 @@ namespace INTEXTECH
                 WAVAR = rowWASTAMM["WAVAR"].ToString();
                 foreach (DataRow rowFarben in dtWAFARBEN.Rows)
                 {
-                    string s4 = rowFarben["WAFZUART"].ToString();
-                    if (s4 == "C")
+                    string WAFZUART = rowFarben["WAFZUART"].ToString();
+                    if (WAFZUART == "C")
                     {
                         WABESCHICH = rowFarben["WAFZUSATZ"].ToString();
                     }
-                    if (s4 == "B")
+                    if (WAFZUART == "B")
                     {
                         WABESCHICHRows = rowFarben["WAFZUSATZ"].ToString();
                     }
                 }
 
-                DataRow row = SETINTEXDB.VAART.NewRow();
-                row["VAAMANDANT"] = this.ITXMANDANT;
-                row["VAAART"] = Left(WAART + "                 ", 24);
-                resultSet = INTEXDBC.QueryVAART(row, 2);
+                DataRow keyVAART = SETINTEXDB.VAART.NewRow();
+                keyVAART["VAAMANDANT"] = this.ITXMANDANT;
+                keyVAART["VAAART"] = Left(WAART + "                 ", 24);
+                resultSet = INTEXDBC.QueryVAART(keyVAART, 2);
                 // The fetched material rows are changed here and written back in the IsUpdateVa
                 // branch below, before SetData's own VAART rows.
                 dtVAART = resultSet.Tables["VAART"];
                 if (dtVAART.Rows.Count > 0)
                 {
-                    foreach (DataRow rowVAART2 in dtVAART.Rows)
+                    foreach (DataRow drVAART in dtVAART.Rows)
                     {
                         // The planning article is set to the fabric article cut to 20 characters,
                         // with a customer number of all zeros, a blank location and the stock flag
                         // set to "J".
-                        rowVAART2["VAADART"] = Left(WAART + "               ", 20);
-                        rowVAART2["VAADKUNDNR"] = "00000000";
-                        rowVAART2["VAALO"] = "  ";
-                        rowVAART2["VAABESTANDF"] = "J";
+                        drVAART["VAADART"] = Left(WAART + "               ", 20);
+                        drVAART["VAADKUNDNR"] = "00000000";
+                        drVAART["VAALO"] = "  ";
+                        drVAART["VAABESTANDF"] = "J";
                     }
                         rowVAART = dtVAART.Rows[0];
 
-                    DataRow row2 = SETINTEXDB.VAFARBEN.NewRow();
-                    row2["VAFMANDANT"] = rowVAART["VAAMANDANT"].ToString();
-                    row2["VAFART"] = Left(WAART + "              ", 24);
-                    row2["VAFKOLL"] = rowVAART["VAAKOLL"].ToString();
-                    row2["VAFFARBE"] = Left(WABESCHICH + "                    ", 10);
-                    resultSet = INTEXDBC.QueryVAFARBEN(row2, 2);
+                    DataRow keyVAFARBEN = SETINTEXDB.VAFARBEN.NewRow();
+                    keyVAFARBEN["VAFMANDANT"] = rowVAART["VAAMANDANT"].ToString();
+                    keyVAFARBEN["VAFART"] = Left(WAART + "              ", 24);
+                    keyVAFARBEN["VAFKOLL"] = rowVAART["VAAKOLL"].ToString();
+                    keyVAFARBEN["VAFFARBE"] = Left(WABESCHICH + "                    ", 10);
+                    resultSet = INTEXDBC.QueryVAFARBEN(keyVAFARBEN, 2);
                     dtVAFARBEN = resultSet.Tables["VAFARBEN"];
-                    foreach (DataRow rowVAFABEN2 in dtVAFARBEN.Rows)
+                    foreach (DataRow drVAFARBEN in dtVAFARBEN.Rows)
                     {
                         // Only the last VAFARBEN row is kept. It supplies VAFBESCHICH for the "B"
                         // colour rows below, even though the VA update no longer depends on it.
-                        rowVAFABEN = rowVAFABEN2;
+                        rowVAFARBEN = drVAFARBEN;
                     }
 
-                    DataRow row3 = SETINTEXDB.WDECK.NewRow();
-                    row3["WDMANDANT"] = this.ITXMANDANT;
-                    row3["WDART"] = Left(WAART + "               ", 20);
-                    row3["WDFARBE"] = Left(WABESCHICH + "               ", 10);
-                    resultSet = INTEXDBC.QueryWDECK(row3, 2);
+                    DataRow keyWDECK = SETINTEXDB.WDECK.NewRow();
+                    keyWDECK["WDMANDANT"] = this.ITXMANDANT;
+                    keyWDECK["WDART"] = Left(WAART + "               ", 20);
+                    keyWDECK["WDFARBE"] = Left(WABESCHICH + "               ", 10);
+                    resultSet = INTEXDBC.QueryWDECK(keyWDECK, 2);
                     dtWDECK = resultSet.Tables["WDECK"];
                 }
 
@@ -1091,9 +1091,9 @@ namespace INTEXTECH
                         //写色染及开机数据
                         if (rr["WAFZUART"].ToString() == "B")
                         {
-                            if (rowVAFABEN != null)
+                            if (rowVAFARBEN != null)
                             {
-                                rr["WAFZUSATZ"] = rowVAFABEN["VAFBESCHICH"];
+                                rr["WAFZUSATZ"] = rowVAFARBEN["VAFBESCHICH"];
                             }
                         }
                         INTEXDBC.SaveWAFARBEN(rr, "50.24");
@@ -1205,8 +1205,8 @@ namespace INTEXTECH
                 // the headers.
                 if (SetData.Tables["BASTGA"].Rows.Count > 0)
                 {
-                    DataRow rd = SetData.Tables["BASTGA"].Rows[0];
-                    resultSet = INTEXDBC.QueryBASTGA(rd, 1);
+                    DataRow rBASTGA = SetData.Tables["BASTGA"].Rows[0];
+                    resultSet = INTEXDBC.QueryBASTGA(rBASTGA, 1);
                     if (resultSet.Tables.Count > 0)
                     {
                         if (resultSet.Tables[0].Rows.Count > 0)
