@@ -573,7 +573,7 @@ namespace INTEXTECH
                 }
 
                 dtAPZUORD = this.SetData.Tables["APZUORD"];
-                //6.保存WASTAMM
+                //保存WASTAMM
                 INTEXDBC.SaveWASTAMM(rowWASTAMM, rowFlow);
 
                 Stufe = "F";
@@ -974,7 +974,7 @@ namespace INTEXTECH
                 }
 
                 dtAPZUORD = this.SetData.Tables["APZUORD"];
-                //6.保存WASTAMM
+                //保存WASTAMM
                 INTEXDBC.SaveWASTAMM(rowWASTAMM, rowFlow);
 
                 Stufe = "F";
