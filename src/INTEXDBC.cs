@@ -20,11 +20,11 @@ namespace INTEX.DataBase
         /// <summary>
         /// 按键值生成WHERE条件，值作为参数
         /// </summary>
-        string Where(OracleCommand or1, string[] keys, object[] values)
+        string Where(OracleCommand oracmd, string[] keys, object[] values)
         {
             for (int i = 0; i < keys.Length; i++)
             {
-                or1.Parameters.AddWithValue(keys[i], values[i]);
+                oracmd.Parameters.AddWithValue(keys[i], values[i]);
             }
             return " WHERE " + string.Join(" AND ", keys.Select(k => k + " = :" + k));
         }
@@ -44,12 +44,12 @@ namespace INTEX.DataBase
         /// </summary>
         OracleCommand RowCommand(DataRow row)
         {
-            OracleCommand or1 = this.OracleDB.CreateCommand();
+            OracleCommand oracmd = this.OracleDB.CreateCommand();
             foreach (string c in Columns(row))
             {
-                or1.Parameters.AddWithValue(c, row[c]);
+                oracmd.Parameters.AddWithValue(c, row[c]);
             }
-            return or1;
+            return oracmd;
         }
 
         /// <summary>
@@ -57,9 +57,9 @@ namespace INTEX.DataBase
         /// </summary>
         void Delete(string table, string[] keys, params object[] values)
         {
-            OracleCommand or1 = this.OracleDB.CreateCommand();
-            or1.CommandText = "DELETE FROM " + table + Where(or1, keys, values);
-            Connect2Proxy(or1);
+            OracleCommand oracmd = this.OracleDB.CreateCommand();
+            oracmd.CommandText = "DELETE FROM " + table + Where(oracmd, keys, values);
+            Connect2Proxy(oracmd);
         }
 
         /// <summary>
@@ -73,9 +73,9 @@ namespace INTEX.DataBase
             }
             Delete(table, keys, Values(row, keys));
             string[] columns = Columns(row);
-            OracleCommand or1 = RowCommand(row);
-            or1.CommandText = "INSERT INTO " + table + " (" + string.Join(", ", columns) + ") VALUES (:" + string.Join(", :", columns) + ")";
-            Connect2Proxy(or1);
+            OracleCommand oracmd = RowCommand(row);
+            oracmd.CommandText = "INSERT INTO " + table + " (" + string.Join(", ", columns) + ") VALUES (:" + string.Join(", :", columns) + ")";
+            Connect2Proxy(oracmd);
         }
 
         /// <summary>
@@ -84,9 +84,9 @@ namespace INTEX.DataBase
         void Update(string table, DataRow row, params string[] keys)
         {
             string[] columns = Columns(row);
-            OracleCommand or1 = RowCommand(row);
-            or1.CommandText = "UPDATE " + table + " SET " + string.Join(", ", columns.Select(c => c + " = :" + c)) + Where(or1, keys, Values(row, keys));
-            Connect2Proxy(or1);
+            OracleCommand oracmd = RowCommand(row);
+            oracmd.CommandText = "UPDATE " + table + " SET " + string.Join(", ", columns.Select(c => c + " = :" + c)) + Where(oracmd, keys, Values(row, keys));
+            Connect2Proxy(oracmd);
         }
 
         /// <summary>
@@ -94,9 +94,9 @@ namespace INTEX.DataBase
         /// </summary>
         DataSet Query(string table, DataRow row, params string[] keys)
         {
-            OracleCommand or1 = this.OracleDB.CreateCommand();
-            or1.CommandText = "SELECT * FROM " + table + Where(or1, keys, Values(row, keys));
-            DataSet _ds = Connect2Proxy(or1);
+            OracleCommand oracmd = this.OracleDB.CreateCommand();
+            oracmd.CommandText = "SELECT * FROM " + table + Where(oracmd, keys, Values(row, keys));
+            DataSet _ds = Connect2Proxy(oracmd);
             _ds.Tables[0].TableName = table;
             return _ds;
         }
